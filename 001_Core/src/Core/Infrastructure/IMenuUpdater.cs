@@ -1,0 +1,7 @@
+namespace STAmina.Core4.Infrastructure
+{
+    public interface IMenuUpdater
+    {
+        void UpdateMenu();
+    }
+}

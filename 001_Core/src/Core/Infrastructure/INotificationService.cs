@@ -1,0 +1,8 @@
+namespace STAmina.Core2
+{
+    public interface INotificationService
+    {
+        void AddNotification(Notification notification);
+        void RemoveNotification(Notification notification);
+    }
+}

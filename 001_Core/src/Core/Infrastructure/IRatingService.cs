@@ -1,0 +1,7 @@
+namespace STAmina.Core2
+{
+    public interface IRatingService
+    {
+        void Rate();
+    }
+}

@@ -1,0 +1,8 @@
+namespace STAmina.Core2
+{
+    public interface IScreenLockManager
+    {
+        void EnableScreenLock();
+        void DisableScreenLock();
+    }
+}

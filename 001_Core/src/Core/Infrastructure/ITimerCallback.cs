@@ -1,0 +1,4 @@
+namespace STAmina.Core.Infrastructure
+{
+    public delegate void TimerCallback(object state);
+}

@@ -1,0 +1,7 @@
+namespace STAmina.Core3.Services
+{
+    public interface IVibrate
+    {
+        void Shake(double length);
+    }
+}

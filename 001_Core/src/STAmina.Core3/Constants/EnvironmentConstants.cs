@@ -1,0 +1,7 @@
+namespace STAmina.Core3.Constants
+{
+    public static class EnvironmentConstants
+    {
+        public static int VersionNumber = 1;
+    }
+}

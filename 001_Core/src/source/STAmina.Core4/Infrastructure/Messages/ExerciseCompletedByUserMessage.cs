@@ -1,0 +1,9 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace STAmina.Core
+{
+    public class ExerciseCompletedByUserMessage : MvxMessage
+    {
+        public ExerciseCompletedByUserMessage(object sender) : base(sender) { }
+    }
+}

@@ -1,0 +1,31 @@
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using I18NPortable;
+using MvvmCross.Platforms.Android.Presenters.Attributes;
+using STAmina.Core.ViewModels;
+using STAmina.Core2;
+
+namespace STAmina.Droid
+{
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.main_detail_container, AddToBackStack = true, ViewModelType = typeof(AddCustomTableViewModel))]
+    [Register("stamina.droid.AddCustomTableFragment")]
+    public class AddCustomTableFragment : AddTableFragment<AddCustomTableViewModel>
+    {
+        public override bool IsRoot
+        {
+            get
+            {
+                return false;
+            }
+        }
+        protected override string Title => "tabletype_customtitle".Translate();
+        protected override int FragmentId => Resource.Layout.addcustom_fragment;
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            var view = base.OnCreateView(inflater, container, savedInstanceState);
+            return view;
+        }
+    }
+}
