@@ -19,7 +19,6 @@ using STAmina.Core.Infrastructure;
 using STAmina.Core.Infrastructure.Messages;
 using STAmina.Core.ViewModels;
 using STAmina.Core.ViewModels.Tables;
-using static STAmina.Core.Database.DataSchema;
 using STAmina.Core4.Services;
 
 namespace STAmina.Core2

@@ -90,9 +90,9 @@ namespace STAmina.Core2
             if (restTime < 60)
                 restTime = 60;
 
-            settings.Data.RestTime = TimeSpan.FromSeconds(restTime);
-            settings.Data.ApneaDelta = TimeSpan.FromSeconds(deltaApnea);
-            settings.Data.BreatholdingStartTime = TimeSpan.FromSeconds(currentApnea);
+            ((TableO2)settings.Data).RestTime = TimeSpan.FromSeconds(restTime);
+            ((TableO2)settings.Data).ApneaDelta = TimeSpan.FromSeconds(deltaApnea);
+            ((TableO2)settings.Data).BreatholdingStartTime = TimeSpan.FromSeconds(currentApnea);
         }
     }
 }

@@ -57,7 +57,7 @@ namespace STAmina.Core
         {
             get
             {
-                if (State == PersonalBestExerciseViewModel.StateEnum.PrepareToAttempt)
+                if (State == PersonalBestExerciseViewModel.StateEnum.Warmup)
                 {
                     return CurrentTime.TotalMilliseconds * 360 / _restTime.TotalMilliseconds;
                 }
@@ -70,7 +70,7 @@ namespace STAmina.Core
         {
             get
             {
-                if (State != PersonalBestExerciseViewModel.StateEnum.PrepareToAttempt)
+                if (State != PersonalBestExerciseViewModel.StateEnum.Warmup)
                 {                  
                     return CurrentTime;
                 }
@@ -152,7 +152,7 @@ namespace STAmina.Core
         {
             _finished = true;
 
-            if (State == PersonalBestExerciseViewModel.StateEnum.Attempt || State == PersonalBestExerciseViewModel.StateEnum.PrepareToAttempt)
+            if (State == PersonalBestExerciseViewModel.StateEnum.Attempt || State == PersonalBestExerciseViewModel.StateEnum.Warmup)
             {
                 _vibrateService.Shake(TimeSpan.FromSeconds(0.05).TotalMilliseconds);
             }
@@ -166,12 +166,12 @@ namespace STAmina.Core
                 var recordId = await _dbService.SaveHistory(CurrentTime);
                 _messenger.Publish(new PersonalBestChanged(this, recordId));
 
-                if (ConfigService.Voice != VoiceType.None)
+                if (ConfigService.Voice != VoiceType.Off)
                 {
                     _completedEffect.Play();
                 }
             }
-            else if (State == PersonalBestExerciseViewModel.StateEnum.PrepareToAttempt)
+            else if (State == PersonalBestExerciseViewModel.StateEnum.Warmup)
             {
                 _timerService.Stop();
             }
@@ -181,7 +181,7 @@ namespace STAmina.Core
         {
             switch (data.StatusType)
             {
-                case StatusChangedData.StatusTypeEnum.TimeChanged:
+                case StatusChangedData.StatusTypeEnum.Updated:
                     CurrentTime = data.CurrentTime;
                     break;
                 case StatusChangedData.StatusTypeEnum.TableCompleted:

@@ -14,12 +14,9 @@ using Acr.UserDialogs;
 using Xamarin.Essentials;
 
 using STAmina.Core.Services;
-using STAmina.Core.Interfaces;
 using STAmina.Core.Database.Enumerators;
 using STAmina.Core.Infrastructure;
-using STAmina.Core.Repositories;
 using STAmina.Core.Models;
-using STAmina.Core.Database.Tables.Results;
 using STAmina.Core.ViewModels.Main;
 using STAmina.Core.ViewModels.ViewTable;
 using STAmina.Core2;
@@ -344,7 +341,7 @@ namespace STAmina.Core.ViewModels.Exercise
 
         public void InitSounds()
         {
-            if (ConfigService.Voice == VoiceType.NoVoice)
+            if (ConfigService.Voice == VoiceType.Off)
             {
                 return;
             }

@@ -100,8 +100,8 @@ namespace STAmina.Core4.Infrastructure.Sharing
             TextPaint.Dispose();
             ScoreSectionPaint.Dispose();
             ScoreSectionPaintBig.Dispose();
-            _typefaceBold.Dispose();
-            _typefaceLight.Dispose();
+            _typefaceBold?.Dispose();
+            _typefaceLight?.Dispose();
         }
 
         private SKTypeface GetTypeface(string fullFontName)

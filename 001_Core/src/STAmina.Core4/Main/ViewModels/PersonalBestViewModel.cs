@@ -7,7 +7,6 @@ namespace STAmina.Core.ViewModels.Main
     using MvvmCross.Commands;
     using MvvmCross.Plugin.Messenger;
     using Services;
-    using Database.DtoModels;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -6,7 +6,6 @@ namespace STAmina.Core.ViewModels.Main
     using global::STAmina.Core.Models;
     using global::STAmina.Core.Services;
     using MvvmCross.UI;
-    using global::STAmina.Core.Configuration;
     using MvvmCross.Commands;
     using global::STAmina.Core4.Services;
 

@@ -6,7 +6,6 @@ namespace STAmina.Core.ViewModels.Main
     using Models;
     using MvvmCross.UI;
     using Services;
-    using Configuration;
     using MvvmCross.Commands;
     using global::STAmina.Core4.Services;
 

@@ -6,7 +6,7 @@ using System.Reflection;
 using MoreLinq;
 using I18NPortable;
 using SkiaSharp;
-using SkiaSharp.Extended.Svg;
+using Svg.Skia;
 using STAmina.Core.Database.Enumerators;
 using STAmina.Core.Infrastructure;
 using STAmina.Core.ViewModels.Main;

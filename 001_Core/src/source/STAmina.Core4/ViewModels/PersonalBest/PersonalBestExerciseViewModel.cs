@@ -5,7 +5,6 @@ using System.Windows.Input;
 using I18NPortable;
 using MvvmCross;
 using MvvmCross.Commands;
-using MvvmCross.Navigation.EventArguments;
 using STAmina.Core.Database.Enumerators;
 using STAmina.Core.Infrastructure;
 using STAmina.Core.Services;

@@ -1,4 +1,5 @@
 using System;
+using I18NPortable;
 using STAmina.Core.Database.Enumerators;
 using STAmina.Core.Infrastructure;
 using STAmina.Core.Models;

@@ -1,0 +1,11 @@
+using MvvmCross.Plugin.Messenger;
+
+namespace STAmina.Core.Services
+{
+    public class TapActionMessage : MvxMessage
+    {
+        public TapActionMessage(object sender) : base(sender)
+        {
+        }
+    }
+}
