@@ -82,7 +82,6 @@ namespace I18NPortable
                 _locales[match.Groups[1].Value] = texts;
             }
 
-            _logger($"I18N: locales {string.Join(", ", _locales.Keys)}");
             Locale = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
             return this;
         }
