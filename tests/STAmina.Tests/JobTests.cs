@@ -150,7 +150,7 @@ namespace STAmina.Tests
             var exercise = await StartShortCO2();
             Assert.NotNull(Host.ExerciseTimer);
 
-            await Until(() => exercise.ExerciseCompleted);
+            await Until(() => exercise.ExerciseCompleted && _maximumApnea != null);
             Assert.True(exercise.CongratulationPanelVisible);
             Assert.Equal(TimeSpan.FromSeconds(1), _maximumApnea);
             Assert.Equal(100, (await Database.GetHistoryItems(0, 10)).Single().PercentCompleted);
@@ -181,7 +181,7 @@ namespace STAmina.Tests
             Assert.Equal(1, exercise.CurrentIntervalIndex);
 
             await Run("TapCommand");
-            await Until(() => exercise.ExerciseCompleted);
+            await Until(() => exercise.ExerciseCompleted && _maximumApnea != null);
             Assert.True(_maximumApnea >= TimeSpan.FromSeconds(2.5));
             Assert.Equal(100, (await Database.GetHistoryItems(0, 10)).Single().PercentCompleted);
         }
@@ -343,7 +343,10 @@ namespace STAmina.Tests
             await Run("menu 6");
             await Run("SelectedInterfaceLanguageOption=Deutsch");
             Assert.Equal("Tabellen", Host.Menu.MenuItems[0].Title);
-            foreach (var line in new[] { "SelectedVoiceLanguageOption=Französisch", "SelectedVoiceOption=Aus", "SoundEnabled=false", "Beep10SecondsEnabled=false",
+            await Run("SelectedVoiceOption=Männlich");
+            await Run("SelectedVoiceLanguageOption=Französisch");
+            Assert.Equal(VoiceType.She, Top<SettingsViewModel>().SelectedVoiceOption.Value);
+            foreach (var line in new[] { "SelectedVoiceOption=Aus", "SoundEnabled=false", "Beep10SecondsEnabled=false",
                 "CountdownInRest=false", "CountdownInApnea=true", "VibrationEnabled=false", "ApneaNotificationInterval=0:00:30" })
                 await Run(line);
 

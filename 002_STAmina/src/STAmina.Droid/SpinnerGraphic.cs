@@ -182,7 +182,7 @@ namespace STAmina.Droid
             set
             {
                 _intervalType = value;
-                currentPaint = (IntervalType == IntervalTypeEnum.Hold) ? _paintHold : _paintBreath;
+                currentPaint = (IntervalType == IntervalTypeEnum.Apnea) ? _paintHold : _paintBreath;
             }
         }
 

@@ -156,7 +156,7 @@ namespace STAmina.Droid
         private void StatusChangedHandler(StatusChangedData data)
         {
             //if the table was completed in the background, hide the Up-button that would throw an exception when pressed
-            if (data.StatusType == StatusChangedData.StatusTypeEnum.Complete)
+            if (data.StatusType == StatusChangedData.StatusTypeEnum.TableCompleted)
             {
                 RunOnUiThread(() =>
                 {

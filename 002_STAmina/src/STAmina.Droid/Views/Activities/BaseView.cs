@@ -214,7 +214,7 @@ namespace STAmina.Droid
                     return "icon_o2";
                 case TableType.CO2:
                     return "icon_co2";
-                case TableType.My:
+                case TableType.Custom:
                     return "icon_my";
                 case TableType.Mix:
                     return "mix";
@@ -253,7 +253,7 @@ namespace STAmina.Droid
         {
             var type = (IntervalTypeEnum)value;
 
-            if (type == IntervalTypeEnum.Hold)
+            if (type == IntervalTypeEnum.Apnea)
             {
                 return new global::Android.Graphics.Color(244, 154, 158);
 

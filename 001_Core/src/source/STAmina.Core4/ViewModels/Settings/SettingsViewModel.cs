@@ -79,6 +79,7 @@ namespace STAmina.Core.ViewModels.Settings
                 ConfigService.VoiceLanguage = value.Value;
                 RaisePropertyChanged(() => SelectedVoiceLanguageOption);
                 RaisePropertyChanged(() => VoiceOptions);
+                SelectedVoiceOption = VoiceOptions.Skip(1).First();
             }
         }
 

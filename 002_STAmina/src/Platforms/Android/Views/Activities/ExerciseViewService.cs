@@ -143,7 +143,7 @@ namespace STAmina.Droid
         {
             switch (data.StatusType)
             {
-                case StatusChangedData.StatusTypeEnum.IntervalChanged:
+                case StatusChangedData.StatusTypeEnum.IntervalStarted:
 
                     if (_isForeground)
                     {
@@ -153,7 +153,7 @@ namespace STAmina.Droid
                     }
 
                     break;
-                case StatusChangedData.StatusTypeEnum.Finished:
+                case StatusChangedData.StatusTypeEnum.TableCompleted:
                     
                     System.Threading.Thread.Sleep(1000);
 
