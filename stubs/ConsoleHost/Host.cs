@@ -243,7 +243,7 @@ namespace STAmina.ConsoleHost
             }
         }
 
-        // One typed line: back, quit, show, menu [n], <Command> [argument], <Path>=<value> or <Method>.
+        // One typed line: back, quit, show, menu [n], <Command> [argument], <Path>=<value> or <Method> [arguments].
         public async Task Execute(string line)
         {
             line = line.Trim();
@@ -281,8 +281,12 @@ namespace STAmina.ConsoleHost
                 return;
             }
 
-            var method = target.GetType().GetMethod(member, Type.EmptyTypes) ?? throw new ArgumentException($"no command or method {member}");
-            if (method.Invoke(target, null) is Task result)
+            // A method takes its arguments after its name, as typed values or as items (Tables[0]).
+            var arguments = parts.Length > 1 ? parts[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries) : new string[0];
+            var method = target.GetType().GetMethods().FirstOrDefault(o => o.Name == member && o.GetParameters().Length == arguments.Length)
+                ?? throw new ArgumentException($"no command or method {member} taking {arguments.Length} arguments");
+            var values = method.GetParameters().Select((p, i) => Typed(p.ParameterType) ? Parse(arguments[i], p.ParameterType) : Value(arguments[i])).ToArray();
+            if (method.Invoke(target, values) is Task result)
                 await result;
         }
 
@@ -291,19 +295,32 @@ namespace STAmina.ConsoleHost
             var (target, member) = Resolve(path);
             var property = target.GetType().GetProperty(member) ?? throw new ArgumentException($"no property {member}");
             var type = property.PropertyType;
-            object value;
-            if (type == typeof(string))
-                value = text;
-            else if (type == typeof(TimeSpan))
-                value = TimeSpan.Parse(text, CultureInfo.InvariantCulture);
-            else if (type.IsEnum)
-                value = Enum.Parse(type, text, true);
-            else if (type == typeof(bool) || type == typeof(int) || type == typeof(double))
-                value = Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
-            else
-                value = Collections(Top).SelectMany(o => o.Cast<object>()).FirstOrDefault(o => type.IsInstanceOfType(o) && o.ToString() == text)
-                    ?? throw new ArgumentException($"no {type.Name} '{text}'");
+            if (Typed(type))
+            {
+                property.SetValue(target, Parse(text, type));
+                return;
+            }
+
+            // An item by its text, only from the list that the screen offers for it: SelectedVoiceOption from VoiceOptions.
+            var options = Regex.Replace(member, "^Selected(.*?)(Option)?$", "$1Options");
+            var value = (target.GetType().GetProperty(options)?.GetValue(target) as IEnumerable)?.Cast<object>().FirstOrDefault(o => o.ToString() == text)
+                ?? throw new ArgumentException($"no {type.Name} '{text}' in {options}");
             property.SetValue(target, value);
+        }
+
+        // Typed in as text: texts, times (h:mm:ss), enums, flags and numbers.
+        private static bool Typed(Type type)
+        {
+            return type == typeof(string) || type == typeof(TimeSpan) || type.IsEnum || type == typeof(bool) || type == typeof(int) || type == typeof(double);
+        }
+
+        private static object Parse(string text, Type type)
+        {
+            if (type == typeof(TimeSpan))
+                return TimeSpan.Parse(text, CultureInfo.InvariantCulture);
+            if (type.IsEnum)
+                return Enum.Parse(type, text, true);
+            return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
         // An item of the top view model's collections (Tables[0]), or the text itself.
@@ -340,14 +357,6 @@ namespace STAmina.ConsoleHost
             }
 
             return (target, null);
-        }
-
-        private static IEnumerable<IEnumerable> Collections(object viewModel)
-        {
-            return viewModel.GetType().GetProperties()
-                .Where(p => p.GetIndexParameters().Length == 0 && typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && p.PropertyType != typeof(string))
-                .Select(p => p.GetValue(viewModel) as IEnumerable)
-                .Where(o => o != null);
         }
 
         // The top view model: its type, its properties (a collection one item a line) and its commands.
@@ -394,7 +403,7 @@ namespace STAmina.ConsoleHost
             if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is TimeSpan || value is DateTime || value is Exception)
                 return value is Exception e ? $"<{e.GetBaseException().Message}>" : $"{value}";
 
-            if (depth > 1 || value is IEnumerable || value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object))
+            if (depth > 2 || value is IEnumerable || value.GetType().GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object))
                 return value.ToString();
 
             var parts = Properties(value)
