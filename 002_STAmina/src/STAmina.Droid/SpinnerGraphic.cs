@@ -225,7 +225,7 @@ namespace STAmina.Droid
             _paintTotal.SetStyle(Paint.Style.Stroke);
             canvas.DrawArc(_rectOuter, -90, 360, false, _paintBg);
 
-            if (Mode == ExerciseType.Continuous)
+            if (Mode == ExerciseType.Table)
             {
                 canvas.DrawArc(_rectOuter, -90, (float)(TotalProgress * 360), false, _paintTotal);
                 
@@ -272,7 +272,7 @@ namespace STAmina.Droid
             canvas.DrawArc(_rectInner, -90, 360, false, _paintBg);
             canvas.DrawArc(_rectInner, -90, (float)_currentPercent, false, currentPaint);
 
-            if (Mode == ExerciseType.Continuous || IsWarmup)
+            if (Mode == ExerciseType.Table || IsWarmup)
             {
                 //marker for completed end
                 markerX = (float)((_spinnerWidthInner / 2) * Math.Cos((_currentPercent - 90) * toRadians) + _spinnerWidthInner / 2 + _left2);

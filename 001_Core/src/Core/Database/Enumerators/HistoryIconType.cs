@@ -7,6 +7,11 @@ namespace STAmina.Core.Database.Enumerators
         CO2 = 2,
         Mix = 3,
         Wonka = 4,
-        Custom = 5
+        Custom = 5,
+        Continuous = 6,
+        Breath = 7,
+        Hold = 8,
+        Hybrid = 9,
+        Tabata = 10
     }
 }
