@@ -159,16 +159,18 @@ namespace STAmina.Tests
             Top<TableViewModel>();
         }
 
-        [Fact]
-        public async Task ACancelledExerciseKeepsItsPartialPercentage()
+        [Theory]
+        [InlineData("back")]
+        [InlineData("Cancel")]
+        public async Task ACancelledExerciseKeepsItsPartialPercentage(string cancel)
         {
             var exercise = await StartExercise(1, "Rounds=2", "CO2FormBreatholdingTime=0:00:02", "CO2FormRestStart=0:00:02", "CO2FormRestDelta=0:00:01");
             await Until(() => exercise.CurrentIntervalIndex == 1);
 
             Answers.Enqueue(true);
-            await Run("back");
+            await Run(cancel);
 
-            Top<TableViewModel>();
+            await Until(() => Host.Top is TableViewModel);
             Assert.Equal(29, (await Database.GetHistoryItems(0, 10)).Single().PercentCompleted);
         }
 
@@ -341,12 +343,14 @@ namespace STAmina.Tests
         public async Task SettingsLastAcrossARestartAndTheLanguageRetitlesTheMenu()
         {
             await Run("menu 6");
+            await Run("SelectedVoiceOption=Off");
             await Run("SelectedInterfaceLanguageOption=Deutsch");
             Assert.Equal("Tabellen", Host.Menu.MenuItems[0].Title);
+            Assert.Equal(VoiceType.Off, Top<SettingsViewModel>().SelectedVoiceOption.Value);
             await Run("SelectedVoiceOption=Männlich");
             await Run("SelectedVoiceLanguageOption=Französisch");
             Assert.Equal(VoiceType.She, Top<SettingsViewModel>().SelectedVoiceOption.Value);
-            foreach (var line in new[] { "SelectedVoiceOption=Aus", "SoundEnabled=false", "Beep10SecondsEnabled=false",
+            foreach (var line in new[] { "SelectedVoiceOption=Aus", "SelectedVoiceLanguageOption=Russisch", "SoundEnabled=false", "Beep10SecondsEnabled=false",
                 "CountdownInRest=false", "CountdownInApnea=true", "VibrationEnabled=false", "ApneaNotificationInterval=0:00:30" })
                 await Run(line);
 
@@ -354,7 +358,7 @@ namespace STAmina.Tests
             await Run("menu 6");
             var settings = Top<SettingsViewModel>();
             Assert.Equal("Tabellen", Host.Menu.MenuItems[0].Title);
-            Assert.Equal(("de", "fr", VoiceType.Off), (settings.SelectedInterfaceLanguageOption.Value, settings.SelectedVoiceLanguageOption.Value, settings.SelectedVoiceOption.Value));
+            Assert.Equal(("de", "ru", VoiceType.Off), (settings.SelectedInterfaceLanguageOption.Value, settings.SelectedVoiceLanguageOption.Value, settings.SelectedVoiceOption.Value));
             Assert.Equal((false, false, false, true, false), (settings.SoundEnabled, settings.Beep10SecondsEnabled, settings.CountdownInRest, settings.CountdownInApnea, settings.VibrationEnabled));
             Assert.Equal("00:30", settings.ApneaNotificationIntervalString);
         }

@@ -50,7 +50,7 @@ namespace STAmina.Tests
             => await Database.SaveTable(new TableCO2 { Name = name, Rounds = 1, BreatholdingTime = TimeSpan.FromSeconds(30), RestStartTime = TimeSpan.FromSeconds(30) });
 
         [Fact]
-        public async Task EachTableTypeComesBackFromTheDatabaseWithItsIntervals()
+        public async Task EachTableTypeComesBackFromTheDatabaseWithItsIntervalsAndHistoryLabels()
         {
             var tables = new BaseTable[]
             {
@@ -74,6 +74,13 @@ namespace STAmina.Tests
                 var again = await Database.GetTable(saved[i].Id.Value);
                 Assert.Equal(tables[i].GetIntervals().Select(o => (o.IntervalType, o.Time)), again.GetIntervals().Select(o => (o.IntervalType, o.Time)));
                 Assert.Equal(tables[i].GetIntervals().Select(o => (o.IntervalType, o.Time)), saved[i].GetIntervals().Select(o => (o.IntervalType, o.Time)));
+                await Database.SaveHistory(saved[i].Id.Value, DateTime.Now);
+            }
+
+            foreach (var item in (await Database.GetHistoryItems(0, 10)).Select(o => new HistoryListItemViewModel(o)))
+            {
+                var rest = item.Data.TableCompleted.RestFormattedString;
+                Assert.Equal((item.TableInfo1 == rest, item.TableInfo2 == rest), (item.TableInfo1IntervalType == IntervalTypeEnum.Rest, item.TableInfo2IntervalType == IntervalTypeEnum.Rest));
             }
         }
 

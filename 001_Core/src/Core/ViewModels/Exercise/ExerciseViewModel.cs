@@ -286,7 +286,7 @@ namespace STAmina.Core.ViewModels.Exercise
             _dbService = dbService;
             _messenger = messenger;
             RatingViewModel = new RatingViewModel(aggregateService, dbService);
-            _token = _messenger.SubscribeOnMainThread<ExerciseStatusChangedMessage>(async m => await HandleStatusChanged(m.Data));
+            _token = _messenger.SubscribeOnMainThread<ExerciseStatusChangedMessage>(async m => { _timerService = m.Sender as TimerService; await HandleStatusChanged(m.Data); });
             IsInitialized = false;
 
             _showCountdownInRest = ConfigService.CountdownInRest;

@@ -194,8 +194,8 @@ namespace STAmina.Core.ViewModels.Main
             }
         }
 
-        public IntervalTypeEnum TableInfo1IntervalType => Data.TableCompleted.TableType == TableType.CO2 ? IntervalTypeEnum.Rest : IntervalTypeEnum.Apnea;
-        public IntervalTypeEnum TableInfo2IntervalType => Data.TableCompleted.TableType == TableType.CO2 ? IntervalTypeEnum.Apnea : IntervalTypeEnum.Rest;
+        public IntervalTypeEnum TableInfo1IntervalType => Data.TableCompleted.TableType == TableType.CO2 || Data.TableCompleted.TableType == TableType.Custom ? IntervalTypeEnum.Rest : IntervalTypeEnum.Apnea;
+        public IntervalTypeEnum TableInfo2IntervalType => Data.TableCompleted.TableType == TableType.CO2 || Data.TableCompleted.TableType == TableType.Custom ? IntervalTypeEnum.Apnea : IntervalTypeEnum.Rest;
 
         public string DayCompleted => Data.CreatedOn.Day.ToString();
         public string DayOfWeekCompleted => Data.CreatedOn.DayOfWeek.ToString().Substring(0, 3);

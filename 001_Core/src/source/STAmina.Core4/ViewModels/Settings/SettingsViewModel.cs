@@ -67,7 +67,7 @@ namespace STAmina.Core.ViewModels.Settings
                 RaisePropertyChanged(() => VoiceLanguageOptions);
                 RaisePropertyChanged(() => SelectedVoiceLanguageOption);
                 RaisePropertyChanged(() => VoiceOptions);
-                SelectedVoiceOption = VoiceOptions.Skip(1).First();
+                RaisePropertyChanged(() => SelectedVoiceOption);
             }
         }
 
@@ -79,7 +79,7 @@ namespace STAmina.Core.ViewModels.Settings
                 ConfigService.VoiceLanguage = value.Value;
                 RaisePropertyChanged(() => SelectedVoiceLanguageOption);
                 RaisePropertyChanged(() => VoiceOptions);
-                SelectedVoiceOption = VoiceOptions.Skip(1).First();
+                SelectedVoiceOption = VoiceOptions.FirstOrDefault(o => o.Value == ConfigService.Voice) ?? VoiceOptions.Skip(1).First();
             }
         }
 
