@@ -18,11 +18,18 @@ namespace STAmina.Droid
         private int _currentNumber;
         private string _title;
 
+        public NumberPickerDialogFragment()
+        {
+        }
+
         public NumberPickerDialogFragment(Context context, int currentNumber, string title)
         {
             this._context = context;
             this._currentNumber = currentNumber;
             this._title = title;
+            Arguments = new Bundle();
+            Arguments.PutInt("currentNumber", currentNumber);
+            Arguments.PutString("title", title);
         }
 
         public event EventHandler<int> NumberChanged;
@@ -35,7 +42,9 @@ namespace STAmina.Droid
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
         {
-            View view = ((LayoutInflater)_context.GetSystemService(Context.LayoutInflaterService)).Inflate(Resource.Layout.numberPicker, null);
+            _currentNumber = Arguments.GetInt("currentNumber");
+            _title = Arguments.GetString("title");
+            View view = ((LayoutInflater)Activity.GetSystemService(Context.LayoutInflaterService)).Inflate(Resource.Layout.numberPicker, null);
 
             NumberPicker numberPicker = view.FindViewById<NumberPicker>(Resource.Id.numberPicker);
 
@@ -45,7 +54,7 @@ namespace STAmina.Droid
             numberPicker.Value = _currentNumber;
 
             //Initialize a new instance of alert dialog builder object
-            AlertDialog.Builder alertDialogBuilder = new AlertDialog.Builder(_context);
+            AlertDialog.Builder alertDialogBuilder = new AlertDialog.Builder(Activity);
 
             //Set the alert dialog title
             alertDialogBuilder.SetTitle(_title);

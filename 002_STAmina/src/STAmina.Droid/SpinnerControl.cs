@@ -14,7 +14,7 @@ namespace stamina.droid
         {
             base.OnCreateView(inflater, container, savedInstanceState);
             var vv = this.BindingInflate(Resource.Layout.row_time_control, null);
-            vv.LayoutParameters = new ViewGroup.LayoutParams(vv.MeasuredWidth, vv.MeasuredWidth);
+            vv.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
             return vv;
         }
     }

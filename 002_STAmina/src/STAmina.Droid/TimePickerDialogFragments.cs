@@ -22,11 +22,18 @@ namespace STAmina.Droid
         private TimeSpan _currentTime;
         private string _title;
 
+        public TimePickerDialogFragment()
+        {
+        }
+
         public TimePickerDialogFragment(Context context, TimeSpan currentTime, string title)
         {
             this._context = context;
             this._currentTime = currentTime;
             this._title = title;
+            Arguments = new Bundle();
+            Arguments.PutLong("currentTime", currentTime.Ticks);
+            Arguments.PutString("title", title);
         }
 
         public event EventHandler<TimeSpan> TimeChanged;
@@ -39,7 +46,9 @@ namespace STAmina.Droid
 
         public override Dialog OnCreateDialog(Bundle savedInstanceState)
         {
-            var view = ((LayoutInflater)_context.GetSystemService(Context.LayoutInflaterService)).Inflate(Resource.Layout.minuteSecondPicker, null);
+            _currentTime = TimeSpan.FromTicks(Arguments.GetLong("currentTime"));
+            _title = Arguments.GetString("title");
+            var view = ((LayoutInflater)Activity.GetSystemService(Context.LayoutInflaterService)).Inflate(Resource.Layout.minuteSecondPicker, null);
 
             NumberPicker numberPickerMinute = view.FindViewById<NumberPicker>(Resource.Id.numberPickerMinute);
             NumberPicker numberPickerSecond = view.FindViewById<NumberPicker>(Resource.Id.numberPickerSecond);
@@ -58,7 +67,7 @@ namespace STAmina.Droid
             numberPickerSecond.SetDisplayedValues(numbers.ToArray());
             numberPickerSecond.Value = _currentTime.Seconds / 5;
 
-            var alertDialogBuilder = new AlertDialog.Builder(_context);
+            var alertDialogBuilder = new AlertDialog.Builder(Activity);
 
             alertDialogBuilder.SetTitle(_title);
             alertDialogBuilder.SetView(view);

@@ -217,6 +217,8 @@ namespace STAmina.Droid
         protected override void OnDestroy()
         {
             ((IKillable)ViewModel).Kill();
+            if (IsFinishing && connection != null)
+                ApplicationContext.UnbindService(connection);
             _token.Dispose();
             _statusChangedToken.Dispose();
             base.OnDestroy();

@@ -58,8 +58,7 @@ namespace STAmina.Droid.Views
             {
                 ViewModel.ShowMenuAndFirstViewModel();
             }
-
-            if (Intent.Extras.ContainsKey("reminder"))
+            else if (Intent.Extras?.ContainsKey("reminder") == true)
             {
                 ViewModel.ShowMenuAndFirstViewModel();
             }

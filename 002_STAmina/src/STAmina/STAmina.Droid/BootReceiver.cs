@@ -19,7 +19,9 @@ namespace STAmina.Droid
             {
                 Log.Info("STA", "STA: boot completed received 2");
                 var notificationService = new NotificationService();
+                var pendingResult = GoAsync();
                 await notificationService.RecheckNotifications(Application.Context);
+                pendingResult.Finish();
             }
         }
     }

@@ -14,11 +14,18 @@ namespace STAmina.Droid
 
 		public event EventHandler<TimeSpan> TimeChanged;
 
+		public TimeSpanPickerDialogFragment()
+		{
+		}
+
 		public TimeSpanPickerDialogFragment(Context context, TimeSpan currentTime, string title)
 		{
 			_context = context;
 			_currentTime = currentTime;
 			_title = title;
+			Arguments = new Bundle();
+			Arguments.PutLong("currentTime", currentTime.Ticks);
+			Arguments.PutString("title", title);
 		}
 
 		void RaiseTimeChanged(int hour, int minute, int second)
@@ -29,7 +36,9 @@ namespace STAmina.Droid
 
 		public override global::Android.App.Dialog OnCreateDialog(Bundle savedInstanceState)
 		{
-			var timeDialog = new TimePickerDialog(_context, this, _currentTime.Hours, _currentTime.Minutes, true);
+			_currentTime = TimeSpan.FromTicks(Arguments.GetLong("currentTime"));
+			_title = Arguments.GetString("title");
+			var timeDialog = new TimePickerDialog(Activity, this, _currentTime.Hours, _currentTime.Minutes, true);
 			return timeDialog;
 		}
 
