@@ -23,7 +23,7 @@ namespace STAmina.Core2
         }
     }
 
-    public class HardDifficulatyConfiguration : IDifficultyConfiguration
+    public class HardDifficultyConfiguration : IDifficultyConfiguration
     {
         public int O2MaxApnea { get; } = 90;
         public int O2Rounds { get; } = 6;

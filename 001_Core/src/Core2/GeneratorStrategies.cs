@@ -27,7 +27,7 @@ namespace STAmina.Core2
                     case Difficulty.Easy:
                         return new EasyDifficultyConfiguration();
                     case Difficulty.Hard:
-                        return new HardDifficulatyConfiguration();
+                        return new HardDifficultyConfiguration();
                     default:
                         return new NormalDifficultyConfiguration();
                 }

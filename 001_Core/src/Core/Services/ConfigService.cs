@@ -19,8 +19,8 @@ namespace STAmina.Core.Services
         const string _vibrationEnabledKey = "VibrationEnabled";
         const string _countdownInRestKey = "CountdownInRestKey";
         const string _countdownInApneaKey = "CountdownInApneaKey";
-        const string _lastRateShown = "LastRateShown";
-        const string _daysToShowRate = "DaysToShowRate";
+        const string _lastRateShownKey = "LastRateShown";
+        const string _daysToShowRateKey = "DaysToShowRate";
         const string _versionNumberKey = "VersionNumber";
         const string _interfaceLanguageKey = "InterfaceLanguage";
         const string _voiceLanguageKey = "VoiceLanguage";
@@ -97,14 +97,14 @@ namespace STAmina.Core.Services
 
         public static DateTime LastRateShown
         {
-            get => AppSettings.GetValueOrDefault(_lastRateShown, DateTime.MinValue);
-            set => AppSettings.AddOrUpdateValue(_lastRateShown, value);
+            get => AppSettings.GetValueOrDefault(_lastRateShownKey, DateTime.MinValue);
+            set => AppSettings.AddOrUpdateValue(_lastRateShownKey, value);
         }
 
         public static int DaysToShowRate
         {
-            get => AppSettings.GetValueOrDefault(_daysToShowRate, 3);
-            set => AppSettings.AddOrUpdateValue(_daysToShowRate, value);
+            get => AppSettings.GetValueOrDefault(_daysToShowRateKey, 3);
+            set => AppSettings.AddOrUpdateValue(_daysToShowRateKey, value);
         }
 
         public static string InterfaceLanguage

@@ -26,7 +26,7 @@ namespace STAmina.Core.Services
 
         private readonly object _locker = new object();
         
-        private readonly object _locker2 = new object();
+        private readonly object _disposeLocker = new object();
         
         private PlatformTimer _timer;
         
@@ -52,11 +52,11 @@ namespace STAmina.Core.Services
 
         private readonly IVibrate _vibrateService;
 
-        private List<HistoryInterval> IntervalsCompleted = new List<HistoryInterval>();
+        private List<HistoryInterval> _intervalsCompleted = new List<HistoryInterval>();
         
-        private int lastSecond = -1;
+        private int _lastSecond = -1;
         
-        private int tillEnd = -1;
+        private int _tillEnd = -1;
         
         private bool _finished;
 
@@ -130,18 +130,18 @@ namespace STAmina.Core.Services
 
                 if (CurrentInterval.Time.HasValue)
                 {
-                    tillEnd = (int)CurrentInterval.Time.Value.TotalSeconds - (int)CurrentTime.TotalSeconds;
+                    _tillEnd = (int)CurrentInterval.Time.Value.TotalSeconds - (int)CurrentTime.TotalSeconds;
                 }
                 else
                 {
-                    tillEnd = int.MaxValue - (int)CurrentTime.TotalSeconds;
+                    _tillEnd = int.MaxValue - (int)CurrentTime.TotalSeconds;
                 }
 
-                if (tillEnd != lastSecond)
+                if (_tillEnd != _lastSecond)
                 {
-                    if (!CurrentInterval.Time.HasValue || tillEnd != CurrentInterval.Time.Value.TotalSeconds.Floor())
+                    if (!CurrentInterval.Time.HasValue || _tillEnd != CurrentInterval.Time.Value.TotalSeconds.Floor())
                     {
-                        foreach (var soundSetting in CurrentInterval.SoundSettings.Where(s => s.SecondsTillEnd == tillEnd && s.SoundType == SoundTypeEnum.FromEnd))
+                        foreach (var soundSetting in CurrentInterval.SoundSettings.Where(s => s.SecondsTillEnd == _tillEnd && s.SoundType == SoundTypeEnum.FromEnd))
                         {
                             PlaySound(soundSetting.Path);
                         }
@@ -155,7 +155,7 @@ namespace STAmina.Core.Services
                     {
                         if (CurrentInterval.IntervalType == IntervalTypeEnum.Rest)
                         {
-                            if (tillEnd == 10)
+                            if (_tillEnd == 10)
                             {
                                 Task.Run(() =>
                                 {
@@ -164,18 +164,18 @@ namespace STAmina.Core.Services
                                     _vibrateService.Shake(TimeSpan.FromSeconds(0.4).TotalMilliseconds);
                                 });
                             }
-                            else if (tillEnd == 5)
+                            else if (_tillEnd == 5)
                             {
                                 _vibrateService.Shake(TimeSpan.FromSeconds(0.4).TotalMilliseconds);
                             }
-                            else if (tillEnd == 1)
+                            else if (_tillEnd == 1)
                             {
                                 _vibrateService.Shake(TimeSpan.FromSeconds(0.8).TotalMilliseconds);
                             }
                         }
                         else
                         {
-                            if (tillEnd == 1)
+                            if (_tillEnd == 1)
                             {
                                 _vibrateService.Shake(TimeSpan.FromSeconds(0.8).TotalMilliseconds);
                             }
@@ -183,7 +183,7 @@ namespace STAmina.Core.Services
                     }
                 }
 
-                if (tillEnd <= 0 && tillEnd != lastSecond)
+                if (_tillEnd <= 0 && _tillEnd != _lastSecond)
                 {
                     IntervalEnded().Wait();
                 }
@@ -191,7 +191,7 @@ namespace STAmina.Core.Services
                 {
                     FireStatusChanged(new StatusChangedData(CurrentInterval, TotalTime, CurrentTime, StatusChangedData.StatusTypeEnum.Updated, _currentIntervalIndex));
                 }
-                lastSecond = tillEnd;                
+                _lastSecond = _tillEnd;                
             }
         }
 
@@ -217,7 +217,7 @@ namespace STAmina.Core.Services
                 FireStatusChanged(
                     new StatusChangedData(CurrentInterval, TotalTime, CurrentTime,
                         StatusChangedData.StatusTypeEnum.IntervalCompleted, _currentIntervalIndex));
-                IntervalsCompleted.Add(new HistoryInterval()
+                _intervalsCompleted.Add(new HistoryInterval()
                 {
                     IntervalType = CurrentInterval.IntervalType,
                     TimeCompleted = CurrentInterval.Time ?? CurrentTime
@@ -239,7 +239,7 @@ namespace STAmina.Core.Services
 
                 _token?.Dispose();
 		        _token = null;
-                IntervalsCompleted.Add(new HistoryInterval()
+                _intervalsCompleted.Add(new HistoryInterval()
 	            {
 	                IntervalType = CurrentInterval.IntervalType,
 	                TimeCompleted = CurrentInterval.Time ?? CurrentTime
@@ -250,11 +250,11 @@ namespace STAmina.Core.Services
                 TimeSpan maxApneaTime;                
                 if (_isWonkaTable)
                 {
-                    maxApneaTime = IntervalsCompleted.Where(o => o.IntervalType == IntervalTypeEnum.Apnea).Select(o => o.TimeCompleted).Partition(2).Select(o => o.Aggregate((res, item) => { return res += item; })).Max();
+                    maxApneaTime = _intervalsCompleted.Where(o => o.IntervalType == IntervalTypeEnum.Apnea).Select(o => o.TimeCompleted).Partition(2).Select(o => o.Aggregate((res, item) => { return res += item; })).Max();
                 }
-                else if (IntervalsCompleted.Any(o => o.IntervalType == IntervalTypeEnum.Apnea))
+                else if (_intervalsCompleted.Any(o => o.IntervalType == IntervalTypeEnum.Apnea))
                 {
-                    maxApneaTime = IntervalsCompleted.Where(o => o.IntervalType == IntervalTypeEnum.Apnea).Max(o => o.TimeCompleted);
+                    maxApneaTime = _intervalsCompleted.Where(o => o.IntervalType == IntervalTypeEnum.Apnea).Max(o => o.TimeCompleted);
                 }
                 else
                 {
@@ -276,26 +276,26 @@ namespace STAmina.Core.Services
 
         public async Task SaveHistory()
         {            
-            if (_historySaved || _tableId == -1 || IntervalsCompleted.Count == 0)
+            if (_historySaved || _tableId == -1 || _intervalsCompleted.Count == 0)
             {
                 return;
             }
             var dbService = Mvx.IoCProvider.Resolve<IDatabaseService>();
 
             var historyId = await dbService.SaveHistory(_tableId, _absoluteStartTime);
-            var totalTimeCompleted = IntervalsCompleted.Sum(o => o.TimeCompleted.TotalSeconds);
+            var totalTimeCompleted = _intervalsCompleted.Sum(o => o.TimeCompleted.TotalSeconds);
             var percent = 0;
 
             if (_isWonkaTable)
             {
-                percent = (IntervalsCompleted.Count * 100) / _intervals.Count;
+                percent = (_intervalsCompleted.Count * 100) / _intervals.Count;
             }
             else
             {
                 percent = (int)Math.Round((totalTimeCompleted * 100) / _totalTrainingTime);
             }
 
-            foreach (var interval in IntervalsCompleted)
+            foreach (var interval in _intervalsCompleted)
             {
                 await dbService.SaveHistoryInterval(historyId, interval.IntervalType, interval.TimeCompleted, percent);
             }
@@ -306,7 +306,7 @@ namespace STAmina.Core.Services
 
         public void Dispose()
         {
-            lock (_locker2)
+            lock (_disposeLocker)
             {
                 _finished = true;
                 _timer?.Dispose();

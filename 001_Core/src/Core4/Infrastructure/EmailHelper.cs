@@ -22,9 +22,9 @@ namespace STAmina.Core4.Infrastructure
                 };
                 await Email.ComposeAsync(message);
             }
-            catch (FeatureNotSupportedException fbsEx)
+            catch (FeatureNotSupportedException notSupportedEx)
             {
-                Crashes.TrackError(fbsEx);
+                Crashes.TrackError(notSupportedEx);
                 await UserDialogs.Instance.AlertAsync("about_contact_error".Translate());
             }
             catch (Exception e)

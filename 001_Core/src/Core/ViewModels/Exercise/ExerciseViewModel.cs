@@ -30,7 +30,7 @@ namespace STAmina.Core.ViewModels.Exercise
 {
     public class ExerciseViewModel : RootViewModel<int>, IDisposable, IKillable
     {
-        private TimeSpan? _masApneaTime;
+        private TimeSpan? _maxApneaTime;
 
         private bool _shareDialogDisplayd;
         public bool ShareDialogDisplayd
@@ -453,7 +453,7 @@ namespace STAmina.Core.ViewModels.Exercise
         {
             var fileName = "STAminaResult.png";
             string localFilePath = Path.Combine(FileSystem.CacheDirectory, fileName);
-            var imageBytes = ResultDrawingHelper.CreateResultImage(TableViewModel, Intervals, _masApneaTime);
+            var imageBytes = ResultDrawingHelper.CreateResultImage(TableViewModel, Intervals, _maxApneaTime);
             Mvx.IoCProvider.Resolve<IAnalyticsService>().TrackEvent("Exercise", "Share");
             File.WriteAllBytes(localFilePath, imageBytes);
             await Share.RequestAsync(new ShareFileRequest
@@ -500,7 +500,7 @@ namespace STAmina.Core.ViewModels.Exercise
                 case StatusChangedData.StatusTypeEnum.TableCompleted:
                     ExerciseCompleted = true;
                     ActualTotalTime = data.TotalTime.FormatForView();
-                    _masApneaTime = data.MaximumApneaTime;
+                    _maxApneaTime = data.MaximumApneaTime;
                     await RatingViewModel.CalculateRatingDialog();
                     Mvx.IoCProvider.Resolve<IAnalyticsService>().TrackEvent("Exercise", "Table Exercise Completed");
                     break;
@@ -529,8 +529,8 @@ namespace STAmina.Core.ViewModels.Exercise
 
         public async void Cancel()
         {
-            var shouldShowDialog = !await UserDialogs.Instance.ConfirmAsync("exercise_cancel".Translate(), "exercise_canceltitle".Translate(), "yes".Translate(), "no".Translate());
-            if (shouldShowDialog)
+            var declined = !await UserDialogs.Instance.ConfirmAsync("exercise_cancel".Translate(), "exercise_canceltitle".Translate(), "yes".Translate(), "no".Translate());
+            if (declined)
             {
                 return;
             }

@@ -181,7 +181,7 @@ namespace STAmina.Core.ViewModels.PersonalBest
         {
             var fileName = "STAminaAchievement.png";
             var localFilePath = Path.Combine(FileSystem.CacheDirectory, fileName);
-            var imageData = ResultDrawingHelper.CreatePresonalBestResult(CurrentTimeString);
+            var imageData = ResultDrawingHelper.CreatePersonalBestResult(CurrentTimeString);
             File.WriteAllBytes(localFilePath, imageData);
             await Share.RequestAsync(new ShareFileRequest
             {

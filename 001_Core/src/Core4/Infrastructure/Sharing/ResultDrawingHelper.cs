@@ -43,13 +43,13 @@ namespace STAmina.Core4.Infrastructure.Sharing
         private static int footerSectionStartY { get; set; }
         private static int footerSectionEndY { get; set; }
 
-        public static byte[] CreatePresonalBestResult(string totalTraninigTime)
+        public static byte[] CreatePersonalBestResult(string personalBestTime)
         {
             using (var paints = new Paints())
             {
                 var state = new ShareDataState();
                 
-                PreparePersonalBestData(totalTraninigTime, state);
+                PreparePersonalBestData(personalBestTime, state);
                 Setup(paints, state);
 
                 DrawBackground(paints);
@@ -87,13 +87,13 @@ namespace STAmina.Core4.Infrastructure.Sharing
             }
         }
 
-        private static void PreparePersonalBestData(string totalTraninigTime, ShareDataState state)
+        private static void PreparePersonalBestData(string personalBestTime, ShareDataState state)
         {
             state.TableIconName = "personalbest.svg";
-            state.ScoreSectionHasSplitedView = false;
+            state.ScoreSectionHasSplitView = false;
             state.DescriptionSectionHeightPercent = 0.32f;
             state.ScoreSectionText = "share_personal_best_result_text".Translate();
-            state.ScoreSectionBestResult = totalTraninigTime;
+            state.ScoreSectionBestResult = personalBestTime;
             SKColor.TryParse("#EDCF8B", out var iconColor);
             state.IconColor = iconColor;
         }
@@ -119,7 +119,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
             {
                 case TableType.O2:
                 case TableType.Wonka:
-                    state.ScoreSectionHasSplitedView = false;
+                    state.ScoreSectionHasSplitView = false;
                     state.ResultSummaryItems.Add(new ResultSummaryItem
                     {
                         DescriptionText = "share_rounds".Translate(), HasLogo = true,
@@ -137,8 +137,8 @@ namespace STAmina.Core4.Infrastructure.Sharing
                     });
                     state.DescriptionSectionHeightPercent = 0.32f;
                     state.DrawResultsSummarySection = true;
-                    state.HaseDescriptionSectionText = true;
-                    state.ResoultSummaryItemsCount = 3;
+                    state.HasDescriptionSectionText = true;
+                    state.ResultSummaryItemsCount = 3;
                     if (tableViewModel.Data.TableType == TableType.Wonka)
                     {
                         state.TableIconName = "icon_wonka.svg";
@@ -163,8 +163,8 @@ namespace STAmina.Core4.Infrastructure.Sharing
                     });
                     state.DescriptionSectionHeightPercent = 0.32f;
                     state.DrawResultsSummarySection = true;
-                    state.HaseDescriptionSectionText = true;
-                    state.ResoultSummaryItemsCount = 3;
+                    state.HasDescriptionSectionText = true;
+                    state.ResultSummaryItemsCount = 3;
                     if (tableViewModel.Data.TableType == TableType.Mix)
                     {
                         state.ResultSummaryItems.Add(new ResultSummaryItem
@@ -201,7 +201,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
                     state.ScoreSectionText2 = "share_score_section_text2".Translate();
                     state.ScoreSectionBestResult = GetMaxApnea(intervals);
                     state.ScoreSectionBestMinResult = GetMinRest(intervals);
-                    state.ScoreSectionHasSplitedView = true;
+                    state.ScoreSectionHasSplitView = true;
                     break;
                 case TableType.Custom:
                     state.ResultSummaryItems.Add(new ResultSummaryItem
@@ -221,8 +221,8 @@ namespace STAmina.Core4.Infrastructure.Sharing
                     });
                     state.DescriptionSectionHeightPercent = 0.32f;
                     state.DrawResultsSummarySection = true;
-                    state.HaseDescriptionSectionText = true;
-                    state.ResoultSummaryItemsCount = 3;
+                    state.HasDescriptionSectionText = true;
+                    state.ResultSummaryItemsCount = 3;
                     state.TableIconName = "icon_custom.svg";
                     SKColor.TryParse("#FAD383", out iconColor);
                     state.TableDescriptionText = "tabletype_customdesc".Translate();
@@ -230,8 +230,8 @@ namespace STAmina.Core4.Infrastructure.Sharing
                     state.ScoreSectionText2 = "share_score_section_text2".Translate();
                     state.ScoreSectionBestResult = GetMaxApnea(intervals);
                     state.ScoreSectionBestMinResult = GetMinRest(intervals);
-                    state.HaseDescriptionSectionText = true;
-                    state.ScoreSectionHasSplitedView = true;
+                    state.HasDescriptionSectionText = true;
+                    state.ScoreSectionHasSplitView = true;
                     break;
                 default:
                     state.TableIconName = "icon_mix.svg";
@@ -316,8 +316,8 @@ namespace STAmina.Core4.Infrastructure.Sharing
             {
                 var svg = new SKSvg();
                 svg.Load(stream);
-                var coeficient = isPersonalBest ? 1.5f : 3;
-                var width = Math.Min(contentViewWidth * 0.3f, descriptionSectionHeight/coeficient);
+                var coefficient = isPersonalBest ? 1.5f : 3;
+                var width = Math.Min(contentViewWidth * 0.3f, descriptionSectionHeight/coefficient);
                 int iconStartX = sectionsStartX + ((sectionsEndX - sectionsStartX) / 2);
                 var y = isPersonalBest? descriptionSectionStartY+20 : descriptionSectionStartY;
                 
@@ -337,7 +337,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
                 return;
             }
 
-            if (state.HaseDescriptionSectionText)
+            if (state.HasDescriptionSectionText)
             {
                 var descriptionText =
                     string.IsNullOrWhiteSpace(state.TableDescriptionText)
@@ -351,7 +351,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
             {
                 int nameRowFromTopSpace = 20; // px
                 iconStartY += 30;
-                int cellWidth = (contentViewWidth - (nameRowFromTopSpace*2)) / state.ResoultSummaryItemsCount;
+                int cellWidth = (contentViewWidth - (nameRowFromTopSpace*2)) / state.ResultSummaryItemsCount;
                 int sectionsStartDescriptionX = sectionsStartX + nameRowFromTopSpace;
                 int sectionsMiddleDescriptionY = iconStartY + ((descriptionSectionEndY + 7 - iconStartY) / 2);
                 scoreSectionStartY += 20;
@@ -367,7 +367,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
 
         private static void DrawScoreSection(Paints paints, ShareDataState state)
         {
-            if (state.ScoreSectionHasSplitedView)
+            if (state.ScoreSectionHasSplitView)
             {
                 int middleDrawingX = resultViewWidth / 2;
                 scoreSectionStartY += 20;
@@ -497,14 +497,14 @@ namespace STAmina.Core4.Infrastructure.Sharing
         public string TableDescriptionText { get; set; }
         public List<ResultSummaryItem> ResultSummaryItems { get; set; } = new List<ResultSummaryItem>();
         public float DescriptionSectionHeightPercent { get; set; }
-        public bool HaseDescriptionSectionText { get; set; }
+        public bool HasDescriptionSectionText { get; set; }
         public bool DrawResultsSummarySection { get; set;}
-        public int ResoultSummaryItemsCount { get; set; }
+        public int ResultSummaryItemsCount { get; set; }
         public string ScoreSectionText { get; set; }
         public string ScoreSectionText2 { get; set; }
         public string ScoreSectionBestResult { get; set; }
         public string ScoreSectionBestMinResult { get; set; }
-        public bool ScoreSectionHasSplitedView { get; set; }
+        public bool ScoreSectionHasSplitView { get; set; }
         public SKColor IconColor { get; set; }
     }
 }

@@ -4,14 +4,14 @@ namespace STAmina.Core4.Services.Pluralization
 {
     public class Pluralizator_en : IPluralizator
     {
-        public string Pluralize(int number, string v1, string v2, string v3)
+        public string Pluralize(int number, string one, string few, string many)
         {
             if (number == 0 || number == 1)
             {
-                return v1.Translate();
+                return one.Translate();
             }
 
-            return v2.Translate();
+            return few.Translate();
         }
     }
 }

@@ -4,11 +4,11 @@ namespace STAmina.Core4.Services.Pluralization
 {
     public class Pluralizator_ru : IPluralizator
     {
-        public string Pluralize(int number, string v1, string v2, string v3)
+        public string Pluralize(int number, string one, string few, string many)
         {
             if (number >= 11 && number <= 14)
             {
-                return v3.Translate();
+                return many.Translate();
             }
 
             var lastDigit = number % 10;
@@ -16,13 +16,13 @@ namespace STAmina.Core4.Services.Pluralization
             switch (lastDigit)
             {
                 case 1:
-                    return v1.Translate();
+                    return one.Translate();
                 case 2:
                 case 3:
                 case 4:
-                    return v2.Translate();
+                    return few.Translate();
                 default:
-                    return v3.Translate();
+                    return many.Translate();
             }
         }
     }
