@@ -66,7 +66,7 @@ namespace STAmina.Core.Services
 
         public static VoiceType Voice
         {
-            get => (VoiceType)AppSettings.GetValueOrDefault(_voiceOptionKey, 1);
+            get => (VoiceType)AppSettings.GetValueOrDefault(_voiceOptionKey, (int)VoiceType.She);
             set => AppSettings.AddOrUpdateValue(_voiceOptionKey, (int)value);
         }
         

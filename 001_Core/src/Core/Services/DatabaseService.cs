@@ -120,15 +120,14 @@ namespace STAmina.Core.Services
                 .Table<ExerciseTable>()
                 .Where(o => o.Id == id)
                 .FirstAsync();
-                
-                var tableData = table;
-                var rounds = await connection
-                    .Table<CustomTableRound>()
-                    .Where(o => o.ExerciseTableId == id)
-                    .OrderBy(o => o.OrderNumber)
-                    .ToListAsync();
 
-            tableData.CustomTableRounds = rounds;
+            var rounds = await connection
+                .Table<CustomTableRound>()
+                .Where(o => o.ExerciseTableId == id)
+                .OrderBy(o => o.OrderNumber)
+                .ToListAsync();
+
+            table.CustomTableRounds = rounds;
 
             return MapDbToBo(table);
         }

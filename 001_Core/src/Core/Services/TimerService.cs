@@ -250,7 +250,7 @@ namespace STAmina.Core.Services
                 TimeSpan maxApneaTime;                
                 if (_isWonkaTable)
                 {
-                    maxApneaTime = _intervalsCompleted.Where(o => o.IntervalType == IntervalTypeEnum.Apnea).Select(o => o.TimeCompleted).Partition(2).Select(o => o.Aggregate((res, item) => { return res += item; })).Max();
+                    maxApneaTime = _intervalsCompleted.Where(o => o.IntervalType == IntervalTypeEnum.Apnea).Select(o => o.TimeCompleted).Partition(2).Select(o => o.Aggregate((total, item) => total + item)).Max();
                 }
                 else if (_intervalsCompleted.Any(o => o.IntervalType == IntervalTypeEnum.Apnea))
                 {

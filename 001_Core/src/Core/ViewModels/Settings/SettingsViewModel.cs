@@ -31,7 +31,6 @@ namespace STAmina.Core.ViewModels.Settings
             IMvxMessenger messenger) : base(aggregateService)
         {
             _messenger = messenger;
-            var lang = I18N.Current.Locale;
             InterfaceLanguageOptions = new[]
             {
                 new LanguageOptionItem() {Value = "de", Title = "Deutsch"},

@@ -17,6 +17,6 @@ namespace STAmina.Core.ViewModels.ViewTable
 
         public string HelpText => Data.HelpText;
 
-        public MvxColor TimeForeground => Data.IntervalType != default(IntervalTypeEnum) ? App.ColorGreen : App.ColorRed;        
+        public MvxColor TimeForeground => Data.IntervalType != IntervalTypeEnum.Apnea ? App.ColorGreen : App.ColorRed;        
     }
 }
