@@ -62,7 +62,7 @@ namespace STAmina.Droid
             var calendarTime = calendar.TimeInMillis;
             if (calendarTime < now)
             {
-                calendarTime += 7 * 24 * 3600 * 1000;
+                calendarTime += AlarmManager.IntervalDay * 7;
             }
 
             var pendingIntent = GetPendingIntent(context, notification.Id.Value, PendingIntentFlags.CancelCurrent);
@@ -154,10 +154,10 @@ namespace STAmina.Droid
         private static void CreateChannel(NotificationManager notificationManager, string channelId, string chanName)
         {
             const NotificationImportance importance = NotificationImportance.High;
-            var mChannel = new NotificationChannel(channelId, chanName, importance);
-            mChannel.EnableVibration(true);
-            mChannel.LockscreenVisibility = NotificationVisibility.Public;
-            notificationManager.CreateNotificationChannel(mChannel);
+            var channel = new NotificationChannel(channelId, chanName, importance);
+            channel.EnableVibration(true);
+            channel.LockscreenVisibility = NotificationVisibility.Public;
+            notificationManager.CreateNotificationChannel(channel);
         }
     }
 }

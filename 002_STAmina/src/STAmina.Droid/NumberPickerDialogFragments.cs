@@ -48,7 +48,7 @@ namespace STAmina.Droid
 
             NumberPicker numberPicker = view.FindViewById<NumberPicker>(Resource.Id.numberPicker);
 
-            ((ViewGroup)numberPicker).DescendantFocusability = DescendantFocusability.BlockDescendants;
+            numberPicker.DescendantFocusability = DescendantFocusability.BlockDescendants;
             numberPicker.MinValue = 0;
             numberPicker.MaxValue = 99;
             numberPicker.Value = _currentNumber;

@@ -13,9 +13,9 @@ namespace stamina.droid
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            var vv = this.BindingInflate(Resource.Layout.row_time_control, null);
-            vv.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
-            return vv;
+            var view = this.BindingInflate(Resource.Layout.row_time_control, null);
+            view.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
+            return view;
         }
     }
 }

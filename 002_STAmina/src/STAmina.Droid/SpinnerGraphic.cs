@@ -28,10 +28,10 @@ namespace STAmina.Droid
         private float _right;
         private float _bottom;
 
-        private float _left2;
-        private float _top2;
-        private float _right2;
-        private float _bottom2;
+        private float _innerLeft;
+        private float _innerTop;
+        private float _innerRight;
+        private float _innerBottom;
 
         private Paint _paintBg;
         private Paint _paintTotal;
@@ -202,12 +202,12 @@ namespace STAmina.Droid
             _top = _left;
             _right = _left + _spinnerWidthOuter;
             _bottom = _top + _spinnerWidthOuter;
-            _left2 = w / 2 - _spinnerWidthInner / 2;
-            _top2 = _left + (_spinnerWidthOuter - _spinnerWidthInner) / 2;
-            _right2 = _left2 + _spinnerWidthInner;
-            _bottom2 = _top2 + _spinnerWidthInner;
+            _innerLeft = w / 2 - _spinnerWidthInner / 2;
+            _innerTop = _left + (_spinnerWidthOuter - _spinnerWidthInner) / 2;
+            _innerRight = _innerLeft + _spinnerWidthInner;
+            _innerBottom = _innerTop + _spinnerWidthInner;
             _rectOuter = new RectF(_left, _top, _right, _bottom);
-            _rectInner = new RectF(_left2, _top2, _right2, _bottom2);
+            _rectInner = new RectF(_innerLeft, _innerTop, _innerRight, _innerBottom);
             _rectMarker = new RectF();
         }
 
@@ -275,8 +275,8 @@ namespace STAmina.Droid
             if (Mode == ExerciseType.Table || IsWarmup)
             {
                 //marker for completed end
-                markerX = (float)((_spinnerWidthInner / 2) * Math.Cos((_currentPercent - 90) * toRadians) + _spinnerWidthInner / 2 + _left2);
-                markerY = (float)((_spinnerWidthInner / 2) * Math.Sin((_currentPercent - 90) * toRadians) + _spinnerWidthInner / 2 + _top2);
+                markerX = (float)((_spinnerWidthInner / 2) * Math.Cos((_currentPercent - 90) * toRadians) + _spinnerWidthInner / 2 + _innerLeft);
+                markerY = (float)((_spinnerWidthInner / 2) * Math.Sin((_currentPercent - 90) * toRadians) + _spinnerWidthInner / 2 + _innerTop);
 
                 int markerRadiusOutline = 22;
                 int markerRadiusFill = 16;

@@ -53,7 +53,7 @@ namespace STAmina.Droid
             NumberPicker numberPickerMinute = view.FindViewById<NumberPicker>(Resource.Id.numberPickerMinute);
             NumberPicker numberPickerSecond = view.FindViewById<NumberPicker>(Resource.Id.numberPickerSecond);
 
-            ((ViewGroup)numberPickerMinute).DescendantFocusability = DescendantFocusability.BlockDescendants;
+            numberPickerMinute.DescendantFocusability = DescendantFocusability.BlockDescendants;
             numberPickerMinute.MinValue = 0;
             numberPickerMinute.MaxValue = 59;
             numberPickerMinute.Value = _currentTime.Minutes;
@@ -61,7 +61,7 @@ namespace STAmina.Droid
             var numbers = new List<string>();
             for (int i = 0; i < 60; i = i + 5)
                 numbers.Add(i.ToString());
-            ((ViewGroup)numberPickerSecond).DescendantFocusability = DescendantFocusability.BlockDescendants;
+            numberPickerSecond.DescendantFocusability = DescendantFocusability.BlockDescendants;
             numberPickerSecond.MinValue = 0;
             numberPickerSecond.MaxValue = numbers.Count() - 1;
             numberPickerSecond.SetDisplayedValues(numbers.ToArray());

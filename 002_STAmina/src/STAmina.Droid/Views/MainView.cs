@@ -9,7 +9,6 @@ using STAmina.Core.ViewModels;
 using STAmina.Core2.Infrastructure.Messages;
 using STAmina.Droid.Helpers;
 using STAmina.Droid.Views.Fragments;
-using STAmina.Resources;
 using Android.Views;
 using Android.Widget;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
@@ -103,7 +102,7 @@ namespace STAmina.Droid.Views
 
             if (fragmentInfo.IsRoot)
             {
-                ShowHamburguerMenu(DrawerToggle);
+                ShowHamburgerMenu(DrawerToggle);
             }
             else
             {
@@ -118,7 +117,7 @@ namespace STAmina.Droid.Views
             DrawerLayout.SetDrawerLockMode(DrawerLayout.LockModeLockedClosed);
         }
 
-        private void ShowHamburguerMenu(ManualActionBarDrawerToggle toggle)
+        private void ShowHamburgerMenu(ManualActionBarDrawerToggle toggle)
         {
             toggle.AnimateToMenu();
             // Enable drawer
@@ -162,9 +161,9 @@ namespace STAmina.Droid.Views
         public int GetStatusBarHeight()
         {
             int height = 0;
-            var statusBarHeight = Resources.GetIdentifier("status_bar_height", "dimen", "android");
-            if (statusBarHeight > 0)
-                height = Resources.GetDimensionPixelSize(statusBarHeight);
+            var resourceId = Resources.GetIdentifier("status_bar_height", "dimen", "android");
+            if (resourceId > 0)
+                height = Resources.GetDimensionPixelSize(resourceId);
             return height;
         }
     }

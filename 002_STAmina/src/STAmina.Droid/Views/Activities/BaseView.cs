@@ -21,7 +21,6 @@ using STAmina.Droid.Views.Tabs.Helpers;
 using XamarinItemTouchHelper;
 using Android.Views.Animations;
 using System;
-using STAmina.Core.Database.Modals;
 using STAmina.Core.Database.Enumerators;
 using Android.Net;
 using Android.Support.V4.View;

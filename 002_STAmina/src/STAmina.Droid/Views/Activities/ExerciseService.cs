@@ -57,7 +57,7 @@ namespace STAmina.Droid
         {
             _notificationManager = (NotificationManager)GetSystemService(NotificationService);
 
-            if (((int)Build.VERSION.SdkInt) >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 string name = "Exercise";
                 CreateChannel(_notificationManager, _channelId, name);
@@ -108,8 +108,7 @@ namespace STAmina.Droid
 
         public override IBinder OnBind(Intent intent)
         {
-            var binder = new ExerciseServiceBinder(this);
-            return binder;
+            return new ExerciseServiceBinder(this);
         }
 
         public override void OnDestroy()

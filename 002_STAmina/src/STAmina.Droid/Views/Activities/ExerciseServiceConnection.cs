@@ -35,7 +35,7 @@ namespace STAmina.Droid
 
             _view.Binder = serviceBinder;
             _view.IsBound = true;
-            _binder = (ExerciseServiceBinder)service;
+            _binder = serviceBinder;
             ServiceConnected?.Invoke(this, EventArgs.Empty);
         }
 

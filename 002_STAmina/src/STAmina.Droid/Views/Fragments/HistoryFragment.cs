@@ -49,9 +49,9 @@ namespace STAmina.Droid
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var ignore = base.OnCreateView(inflater, container, savedInstanceState);
+            var view = base.OnCreateView(inflater, container, savedInstanceState);
 
-            listView = ignore.FindViewById<MvxListView>(Resource.Id.HistoryListView);
+            listView = view.FindViewById<MvxListView>(Resource.Id.HistoryListView);
             listView.Adapter = new CustomAdapter(this.Activity, this.BindingContext);
             this.RegisterForContextMenu(listView);
             listView.SetOnScrollListener(this);
@@ -60,7 +60,7 @@ namespace STAmina.Droid
             {
             };
 
-            return ignore;
+            return view;
         }
 
 
@@ -68,9 +68,7 @@ namespace STAmina.Droid
         {
             base.OnCreateContextMenu(menu, v, menuInfo);
             var info = (AdapterView.AdapterContextMenuInfo)menuInfo;
-            var selectedItem = ((ObservableCollection<HistoryListItemViewModel>)this.listView.ItemsSource)[info.Position];
-            
-            var historyItem = selectedItem as HistoryListItemViewModel;
+            var historyItem = ((ObservableCollection<HistoryListItemViewModel>)this.listView.ItemsSource)[info.Position];
             
             if (historyItem.IsHeader)
                 return;
@@ -85,8 +83,7 @@ namespace STAmina.Droid
             if (itemId == Resource.Id.context_menu_delete)
             {
                 var info = (AdapterView.AdapterContextMenuInfo)item.MenuInfo;
-                var selectedItem = ((ObservableCollection<HistoryListItemViewModel>)this.listView.ItemsSource)[info.Position];
-                var historyItem = selectedItem as HistoryListItemViewModel;
+                var historyItem = ((ObservableCollection<HistoryListItemViewModel>)this.listView.ItemsSource)[info.Position];
                 if (historyItem == null)
                     return true;
 

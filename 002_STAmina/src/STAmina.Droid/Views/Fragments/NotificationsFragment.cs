@@ -52,9 +52,9 @@ namespace STAmina.Droid
         
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-			var ignore = base.OnCreateView(inflater, container, savedInstanceState);
+			var view = base.OnCreateView(inflater, container, savedInstanceState);
             
-            var listView = ignore.FindViewById<MvxListView>(Resource.Id.NotificationListView);
+            var listView = view.FindViewById<MvxListView>(Resource.Id.NotificationListView);
             listView.ItemsCanFocus = true;
             listView.Adapter = new CustomAdapter(this.Activity, this.BindingContext);
             
@@ -69,7 +69,7 @@ namespace STAmina.Droid
             {
             };
 
-            return ignore;
+            return view;
         }
 
     }

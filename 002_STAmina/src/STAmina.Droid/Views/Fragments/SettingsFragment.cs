@@ -21,9 +21,7 @@ namespace STAmina.Droid
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var ignore = base.OnCreateView(inflater, container, savedInstanceState);
-
-            return ignore;
+            return base.OnCreateView(inflater, container, savedInstanceState);
         }
 
     }
