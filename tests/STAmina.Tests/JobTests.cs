@@ -286,22 +286,25 @@ namespace STAmina.Tests
             var database = (DatabaseService)Database;
             for (var day = 0; day < 60; day++)
                 await database.SaveHistory(new History { HistoryType = HistoryType.PersonalBest, CreatedOn = new DateTime(2026, 1, 1).AddDays(day), PersonalBestTime = TimeSpan.FromMinutes(1) });
+            await database.SaveHistory(new History { HistoryType = HistoryType.PersonalBest, CreatedOn = new DateTime(2025, 1, 15), PersonalBestTime = TimeSpan.FromMinutes(1) });
 
+            Assert.Null(((StatisticsViewModel)Mvx.IoCProvider.IoCConstruct(typeof(StatisticsViewModel))).TotalApnea);
             await Run("menu 4");
             var statistics = Top<StatisticsViewModel>();
-            Assert.Equal(60, statistics.Data.PersonalBestAttempts);
+            Assert.Equal(61, statistics.Data.PersonalBestAttempts);
 
             await Run("menu 3");
             var history = Top<HistoryViewModel>();
             Assert.Equal(50 + 3, history.Items.Count);
             Assert.Equal("March 2026", history.Items[0].HeaderDate);
             await Run("LoadMore");
-            Assert.Equal(60 + 3, history.Items.Count);
+            Assert.Equal(61 + 4, history.Items.Count);
+            Assert.Equal("January 2025", history.Items[61 + 2].HeaderDate);
 
             await Run("Items[1].DeleteHistoryItemCommand");
-            await Until(() => statistics.Data.PersonalBestAttempts == 59);
-            Assert.Equal(59, await Database.GetHistoryItemsCount());
-            Assert.Equal($"00{"statistics_h".Translate()} 59{"statistics_m".Translate()} 00{"statistics_s".Translate()}", statistics.TotalApnea);
+            await Until(() => statistics.Data.PersonalBestAttempts == 60);
+            Assert.Equal(60, await Database.GetHistoryItemsCount());
+            Assert.Equal($"01{"statistics_h".Translate()} 00{"statistics_m".Translate()} 00{"statistics_s".Translate()}", statistics.TotalApnea);
         }
     }
 

@@ -177,11 +177,11 @@ namespace STAmina.Tests
             string Forms(string locale, params int[] numbers)
                 => string.Join(" ", numbers.Select(n => Pluralizator.GetPluralizator(locale).Pluralize(n, "yes", "no", "ok")));
 
-            Assert.Equal(Forms("en", 0, 1, 2), string.Join(" ", "yes".Translate(), "yes".Translate(), "no".Translate()));
+            Assert.Equal(Forms("en", 0, 1, 2), string.Join(" ", "no".Translate(), "yes".Translate(), "no".Translate()));
             Assert.Equal(Forms("de", 0, 1, 2), Forms("en", 0, 1, 2));
             Assert.Equal(Forms("it", 0, 1, 2), Forms("en", 0, 1, 2));
-            Assert.Equal(Forms("fr", 0, 1, 2), string.Join(" ", "no".Translate(), "yes".Translate(), "no".Translate()));
-            Assert.Equal(Forms("ru", 1, 3, 5, 11, 14, 21, 22, 25), string.Join(" ", new[] { "yes", "no", "ok", "ok", "ok", "yes", "no", "ok" }.Select(o => o.Translate())));
+            Assert.Equal(Forms("fr", 0, 1, 2), string.Join(" ", "yes".Translate(), "yes".Translate(), "no".Translate()));
+            Assert.Equal(Forms("ru", 1, 3, 5, 11, 14, 21, 22, 25, 111, 212), string.Join(" ", new[] { "yes", "no", "ok", "ok", "ok", "yes", "no", "ok", "ok", "ok" }.Select(o => o.Translate())));
         }
 
         [Fact]

@@ -138,7 +138,7 @@ namespace STAmina.Core.Services
 
 		public void DeleteHistory()
 		{
-			Task.Delay(TimeSpan.FromSeconds(3));
+			Task.Delay(TimeSpan.FromSeconds(3)).Wait();
 		}
 
 		public int SaveHistory(int tableId, DateTime startDate)

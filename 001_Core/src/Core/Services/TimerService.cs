@@ -26,8 +26,6 @@ namespace STAmina.Core.Services
 
         private readonly object _locker = new object();
         
-        private readonly object _disposeLocker = new object();
-        
         private PlatformTimer _timer;
         
         private readonly IList<IInterval> _intervals;
@@ -100,7 +98,12 @@ namespace STAmina.Core.Services
             {
                 if (CurrentInterval is UnlimitedInterval)
                 {
-                    await IntervalEnded();
+                    Task intervalEnded;
+                    lock (_locker)
+                    {
+                        intervalEnded = IntervalEnded();
+                    }
+                    await intervalEnded;
                     _vibrateService.Shake(TimeSpan.FromSeconds(0.4).TotalMilliseconds);
                     PlaySound(ResourcesHelper.ApneaIntervalNotification);
                 }
@@ -306,7 +309,7 @@ namespace STAmina.Core.Services
 
         public void Dispose()
         {
-            lock (_disposeLocker)
+            lock (_locker)
             {
                 _finished = true;
                 _timer?.Dispose();

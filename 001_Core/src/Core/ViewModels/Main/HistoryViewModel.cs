@@ -150,14 +150,14 @@ namespace STAmina.Core.ViewModels.Main
             
             foreach (var item in data)
             {
-                if (_lastMonth != item.CreatedOn.Month)
+                if (_lastMonth != item.CreatedOn.Year * 12 + item.CreatedOn.Month)
                 {
                     if (_lastMonth != -1)
                     {
                         Items[Items.Count - 1].LastInGroup = true;
                     }
                     Items.Add(new HistoryListItemViewModel(item.CreatedOn));
-                    _lastMonth = item.CreatedOn.Month;
+                    _lastMonth = item.CreatedOn.Year * 12 + item.CreatedOn.Month;
                 }
 
                 Items.Add(new HistoryListItemViewModel(item));

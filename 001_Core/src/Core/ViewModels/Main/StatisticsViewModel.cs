@@ -61,9 +61,9 @@ namespace STAmina.Core.ViewModels.Main
             InvokeOnMainThread(() => Data = stat, true);
         }
 
-        public string TotalApnea => FormatStatTimespan(Data.TotalApnea);
-        public string TotalTime => FormatStatTimespan(Data.TotalTime);
-        public string TotalRest => FormatStatTimespan(Data.TotalRest);
+        public string TotalApnea => Data == null ? null : FormatStatTimespan(Data.TotalApnea);
+        public string TotalTime => Data == null ? null : FormatStatTimespan(Data.TotalTime);
+        public string TotalRest => Data == null ? null : FormatStatTimespan(Data.TotalRest);
 
         private static string FormatStatTimespan(System.TimeSpan value) => $"{(int)Math.Floor(value.TotalHours):D2}{"statistics_h".Translate()} {value.Minutes:D2}{"statistics_m".Translate()} {value.Seconds:D2}{"statistics_s".Translate()}";
     }

@@ -155,6 +155,7 @@ namespace STAmina.Core.ViewModels.Tables
         {
             await ReloadTables();
 
+            _notificationMessageToken?.Dispose();
             _notificationMessageToken = _messenger.Subscribe<NotificationMessage>(async (msg) =>
             {
                 await HandleNotifications(msg);

@@ -283,6 +283,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
 
             var surfaceInfo = new SKImageInfo(resultViewWidth, resultViewHeight, SKImageInfo.PlatformColorType,
                 SKAlphaType.Premul);
+            surface?.Dispose();
             surface = SKSurface.Create(surfaceInfo);
             canvas = surface.Canvas;
             canvas.Clear();
@@ -314,7 +315,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
 
             using (var stream = resourceLoader.GetEmbeddedResourceStream(Assembly.GetAssembly(typeof(ResultDrawingHelper)), state.TableIconName))
             {
-                var svg = new SKSvg();
+                using var svg = new SKSvg();
                 svg.Load(stream);
                 var coefficient = isPersonalBest ? 1.5f : 3;
                 var width = Math.Min(contentViewWidth * 0.3f, descriptionSectionHeight/coefficient);
@@ -392,7 +393,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
             var resourceLoader = new ResourceLoader();
             using (var stream = resourceLoader.GetEmbeddedResourceStream(Assembly.GetAssembly(typeof(ResultDrawingHelper)), "STAmina_logo.svg"))
             {
-                var svg = new SKSvg();
+                using var svg = new SKSvg();
                 svg.Load(stream);
 
                 var width = (float)(contentViewWidth * 0.28);
@@ -427,7 +428,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
         private static void DrawOneLineText(Paints paints, string text, SKPaint paint ,int startX, int endX, int startY, int endY)
         {
             var textWidth = paint.MeasureText(text);
-            var path = new SKPath();
+            using var path = new SKPath();
             var whitespaceWidth = (endX - startX - textWidth) / 2;
             path.MoveTo(startX + whitespaceWidth, startY + ((endY - startY) / 2));
             path.LineTo(endX - whitespaceWidth, startY + ((endY - startY) / 2));
@@ -464,7 +465,7 @@ namespace STAmina.Core4.Infrastructure.Sharing
             {
                 textWidth = paint.MeasureText(item);
 
-                var path = new SKPath();
+                using var path = new SKPath();
                 var posXstart = startX;
                 var posYStart = startY + lineHeight +  ((endY - startY) / 2);
                 var posXend = endX;

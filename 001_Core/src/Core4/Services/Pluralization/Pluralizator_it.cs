@@ -6,7 +6,7 @@ namespace STAmina.Core4.Services.Pluralization
     {
         public string Pluralize(int number, string one, string few, string many)
         {
-            if (number == 0 || number == 1)
+            if (number == 1)
             {
                 return one.Translate();
             }

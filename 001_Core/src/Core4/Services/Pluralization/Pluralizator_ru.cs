@@ -6,7 +6,7 @@ namespace STAmina.Core4.Services.Pluralization
     {
         public string Pluralize(int number, string one, string few, string many)
         {
-            if (number >= 11 && number <= 14)
+            if (number % 100 >= 11 && number % 100 <= 14)
             {
                 return many.Translate();
             }
