@@ -25,7 +25,7 @@ namespace STAmina.Droid
     {
         public Setup()
         {
-            AppDomain.CurrentDomain.UnhandledException += (sender, e) => { throw new ApplicationException(); };
+            AppDomain.CurrentDomain.UnhandledException += (sender, e) => { throw new ApplicationException("Unhandled exception", e.ExceptionObject as Exception); };
         }
         protected override void InitializePlatformServices()
         {

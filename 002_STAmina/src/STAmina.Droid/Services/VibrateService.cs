@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Content;
+using Android.Content.Res;
 using Android.Media;
 using Android.OS;
 using MvvmCross;
@@ -26,17 +27,22 @@ namespace STAmina.Droid.Services
                 path = path.Replace("Assets/", "");
             }
 
+            AssetFileDescriptor file = null;
+            MediaPlayer player = null;
             try
             {
-                var file = Application.Context.Assets.OpenFd(path);
-                var player = new MediaPlayer();
+                file = Application.Context.Assets.OpenFd(path);
+                player = new MediaPlayer();
                 player.SetDataSource(file.FileDescriptor, file.StartOffset, file.Length);
+                file.Close();
                 player.SetAudioStreamType(Android.Media.Stream.Music);
                 player.Prepare();
                 return new SimpleSound(player);
             }
             catch (Exception)
             {
+                file?.Close();
+                player?.Release();
                 // dont crash - just dont play
             }
 

@@ -39,6 +39,7 @@ namespace STAmina.Droid
 			_currentTime = TimeSpan.FromTicks(Arguments.GetLong("currentTime"));
 			_title = Arguments.GetString("title");
 			var timeDialog = new TimePickerDialog(Activity, this, _currentTime.Hours, _currentTime.Minutes, true);
+			timeDialog.SetTitle(_title);
 			return timeDialog;
 		}
 
